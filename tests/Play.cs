@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// The engine's state is static, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts from the scene that the start builds, after its first frame, in the menu.
+/// </summary>
+public abstract class Play
+{
+    protected readonly GameScene scene = GameScene.Build();
+
+    protected static void Frames(int count) => Engine.Frame(count);
+
+    protected static void Press(KeyCode key)
+    {
+        Engine.Press(key);
+        Engine.Frame();
+    }
+
+    protected static void Click(string name) => Engine.Click(GameObject.Find(name).GetComponent<Button>());
+
+    protected static GameObject Find(string name) => GameScene.Find(name);
+
+    protected static T[] All<T>() where T : Component =>
+        Engine.AllObjects.Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
+
+    protected Vector3 Head => scene.player.Positions[0];
+
+    /// <summary>
+    /// The lines that Debug.Log writes while the action runs.
+    /// </summary>
+    protected static string Logged(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter written = new StringWriter();
+        Console.SetOut(written);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        return written.ToString();
+    }
+
+    protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f) =>
+        Assert.True(Vector3.Distance(expected, actual) <= tolerance, $"expected {expected}, got {actual}");
+}
