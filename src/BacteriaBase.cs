@@ -73,7 +73,8 @@ public abstract class BacteriaBase : MonoBehaviour
         for (int i = 0; i < startPointCount; i++)
         {
             if (spawnPoint == null)
-                position = new Vector3(i * (segmentLength * sizeModifire), height, 0);
+                position = new Vector3(transform.position.x + i * (segmentLength * sizeModifire), height,
+                    transform.position.z);
             else
                 position = new Vector3(spawnPoint.transform.position.x + i * (segmentLength * sizeModifire), height,
                     spawnPoint.transform.position.z);
