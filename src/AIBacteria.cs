@@ -43,7 +43,7 @@ public class AIBacteria : BacteriaBase
             Vector3 dir = (currentTarget.Positions[0] - positions[0]).normalized;
             impulse += dir * moveSpeed;
         }
-        else if (species.type == OrganismType.Oportunistic && currentTarget != null)
+        else if (currentTarget != null && species.type == OrganismType.Oportunistic)
         {
             Vector3 dir = (positions[0] - currentTarget.Positions[0]).normalized;
             impulse += dir * moveSpeed;
@@ -71,6 +71,8 @@ public class AIBacteria : BacteriaBase
     /// </summary>
     private void UpdateTarget()
     {
+        // Without a species there is nothing to hunt or flee, so it only wanders.
+        if (species == null) return;
         if (Time.time - lastTargetUpdate > 1f)
         {
             float nearestDist = species.detectionRange;
@@ -93,7 +95,8 @@ public class AIBacteria : BacteriaBase
                 {
                     if (bacteria is PlayerBacteria)
                         shouldTarget = true;
-                    else if (aiBacteria != null && aiBacteria.species.type == OrganismType.Aggressive)
+                    else if (aiBacteria != null && aiBacteria.species != null &&
+                             aiBacteria.species.type == OrganismType.Aggressive)
                         shouldTarget = true;
                 }
 

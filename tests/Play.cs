@@ -33,6 +33,22 @@ public abstract class Play
     protected Vector3 Head => scene.player.Positions[0];
 
     /// <summary>
+    /// An AI of that species, set up as BotManager sets up its bots.
+    /// </summary>
+    protected AIBacteria SpawnAI(Species species, float x, float z)
+    {
+        GameObject body = new GameObject(species.speciesName);
+        body.transform.position = new Vector3(x, 0, z);
+        AIBacteria ai = body.AddComponent<AIBacteria>();
+        ai.species = species;
+        ai.gameManager = scene.gameManager;
+        ai.segmentPrefab = species.bodyPrefab;
+        ai.startPointCount = species.defaultSegments;
+        ai.currentBiomass = species.baseHealth;
+        return ai;
+    }
+
+    /// <summary>
     /// The lines that Debug.Log writes while the action runs.
     /// </summary>
     protected static string Logged(Action action)
