@@ -64,7 +64,7 @@ public abstract class BacteriaBase : MonoBehaviour
     /// Segments start in a straight line along +x, one segment length apart, with scale applied to
     /// the prefab before each instantiate.
     /// </summary>
-    protected virtual void InitializeDefault()
+    public virtual void InitializeDefault()
     {
         positions = new List<Vector3>();
         prevPositions = new List<Vector3>();

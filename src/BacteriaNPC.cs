@@ -21,7 +21,7 @@ public class BacteriaNPC : BacteriaBase
     /// Unlike the base version, this keeps the parent's y instead of forcing the configured height
     /// at spawn, and lays segments along +x.
     /// </summary>
-    protected override void InitializeDefault()
+    public override void InitializeDefault()
     {
         positions = new List<Vector3>();
         prevPositions = new List<Vector3>();

@@ -94,7 +94,8 @@ public class SpeciesManager : MonoBehaviour
         ai.collisionRadius = chosen.bodyRadius;
         ai.moveSpeed = chosen.baseMoveSpeed;
         ai.currentBiomass = chosen.baseHealth;
-
+        // The body is laid now rather than in Start, so the starting perks have a first segment.
+        ai.InitializeDefault();
 
         if (chosen.startingPerks != null && chosen.startingPerks.Count > 0)
         {

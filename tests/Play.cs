@@ -30,6 +30,14 @@ public abstract class Play
     protected static T[] All<T>() where T : Component =>
         Engine.AllObjects.Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
 
+    /// <summary>
+    /// For tests that play for long: the first batch of leukocytes would soon drain the player.
+    /// </summary>
+    protected static void RemoveLeukocytes()
+    {
+        foreach (Leukocyte leukocyte in All<Leukocyte>()) UnityEngine.Object.Destroy(leukocyte.gameObject);
+    }
+
     protected Vector3 Head => scene.player.Positions[0];
 
     /// <summary>
