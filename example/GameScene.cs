@@ -159,7 +159,7 @@ public class GameScene
         WaterAreaGenerator water = Make("WaterAreaGenerator", world).AddComponent<WaterAreaGenerator>();
         water.propsLayer1 = prop;
         water.spawnAreaPrefab = spawnArea;
-        foreach (Vector3 at in new[] { new Vector3(0, 5, 4), new Vector3(10, 5, 10), new Vector3(-10, 5, -10) })
+        foreach (Vector3 at in new[] { new Vector3(0, 5, -4), new Vector3(10, 5, 10), new Vector3(-10, 5, -10) })
         {
             GameObject food = Make("Food", world, at.x, at.y, at.z);
             food.AddComponent<Food>();

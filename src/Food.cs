@@ -6,8 +6,9 @@ public class Food : MonoBehaviour
 
     void OnTriggerEnter(Collider other)
     {
-        // GetComponentInParent lets a hit on any child segment collider credit the PlayerBacteria.
-        PlayerBacteria bacteria = other.GetComponentInParent<PlayerBacteria>();
+        // Segments are not children of their bacterium, so the touching segment names the player.
+        Segment segment = other.GetComponent<Segment>();
+        PlayerBacteria bacteria = segment != null ? segment.bacteria as PlayerBacteria : null;
         if (bacteria != null)
         {
             bacteria.currentBiomass += biomassValue;
