@@ -198,8 +198,8 @@ public class CardButton : MonoBehaviour
     }
 
     /// <summary>
-    /// Glides the camera and, on arrival, sets isPlayed from which pivot was reached; the player is
-    /// disabled during the glide.
+    /// Glides the camera and, on arrival, sets isPlayed and isMenu from which pivot was reached; the
+    /// player is disabled during the glide.
     /// </summary>
     private IEnumerator MoveCameraToPlay(Vector3 targetPosition)
     {
@@ -253,6 +253,7 @@ public class CardButton : MonoBehaviour
         if (gameManager != null)
         {
             gameManager.isPlayed = isOnPlay;
+            gameManager.isMenu = !isOnPlay;
             gameManager.isCameraMoving = false;
         }
         
