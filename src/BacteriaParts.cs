@@ -105,6 +105,7 @@ public class BacteriaParts : MonoBehaviour
         if (bacteria is PlayerBacteria p)
         {
             p.moveSpeed = p.baseMoveSpeed;
+            p.baseSpeed = p.baseMoveSpeed;
         }
     }
     

@@ -9,6 +9,8 @@ public class FlagellaPerk : Perk
         // 1.25 times the speed.
         float multiplier = 1f + (baseEffectValue - 1f) * effectScaleCurve.Evaluate(scale);
         bacteria.moveSpeed *= multiplier;
+        // Sprint eases back to baseSpeed, so the base carries the perk too.
+        bacteria.baseSpeed *= multiplier;
     }
 
     public override void Remove(PlayerBacteria bacteria, float scale)
@@ -17,5 +19,6 @@ public class FlagellaPerk : Perk
         // Dividing by the same multiplier undoes Apply exactly, provided the scale is the same and
         // the multiplier is not zero.
         bacteria.moveSpeed /= multiplier;
+        bacteria.baseSpeed /= multiplier;
     }
 }
