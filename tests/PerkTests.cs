@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class PerkTests : Play
@@ -20,5 +21,67 @@ public class PerkTests : Play
         Assert.Equal(7.5f, scene.player.moveSpeed, 2);
         parts.RemovePerk(parts.GetPerks()[1]);
         Assert.Equal(5f, scene.player.moveSpeed);
+    }
+
+    [Fact]
+    public void EditorSelectsAndScalesAPerkThatTheCursorPlacesOnASegment()
+    {
+        RemoveLeukocytes();
+        Press(KeyCode.Escape);
+        CanvasGroup editor = Find("PerkEditorCanvas").GetComponent<CanvasGroup>();
+        Assert.Equal(0f, editor.alpha);
+        Press(KeyCode.I);
+        Assert.Equal(1f, editor.alpha);
+        Click("FlagellaButton");
+        Assert.Equal(scene.flagellaPerk, PerkEditorUI.Instance.GetSelectedPerk());
+        Engine.Hold(KeyCode.LeftControl);
+        Engine.Scroll(100);
+        Frames(1);
+        Assert.Equal(3f, PerkEditorUI.Instance.GetCurrentScale());
+        Engine.Scroll(-100);
+        Frames(1);
+        Assert.Equal(0.2f, PerkEditorUI.Instance.GetCurrentScale(), 3);
+        Engine.Scroll(8);
+        Frames(1);
+        Engine.Release(KeyCode.LeftControl);
+        Engine.MousePosition = new Vector3(960, 540, 0);
+        Frames(1);
+        GameObject ghost = GameObject.Find("FlagellaVisual(Clone)");
+        Near(Head + new Vector3(0, 0.6f, 0), ghost.transform.position);
+        Press(KeyCode.Mouse0);
+        BacteriaParts parts = scene.player.GetComponent<BacteriaParts>();
+        Assert.Same(scene.player.Segments[0].transform, parts.GetPerks()[0].transform.parent);
+        Assert.Equal(7.5f, scene.player.moveSpeed, 3);
+        Engine.PointerOverUI = true;
+        Click("ToughSegmentButton");
+        Press(KeyCode.Mouse0);
+        Assert.Equal(scene.flagellaPerk, parts.GetPerks()[0].perkType);
+        Engine.PointerOverUI = false;
+        scene.player.currentBiomass = 0f;
+        Press(KeyCode.Mouse0);
+        Assert.Equal(scene.toughSegmentPerk, parts.GetPerks()[0].perkType);
+        Assert.Equal(5f, scene.player.moveSpeed, 3);
+        Assert.Equal(25f, scene.player.currentBiomass, 3);
+        parts.AddPerk(scene.flagellaPerk, 99, Head, Vector3.up, 1f);
+        Assert.Contains("Invalid segment index: 99", Engine.Errors);
+        Assert.Single(parts.GetPerks());
+    }
+
+    [Fact]
+    public void PerkIsBoughtOnceForItsCostAndRemovalUndoesIt()
+    {
+        RemoveLeukocytes();
+        Press(KeyCode.Escape);
+        PerkManager perks = scene.player.GetComponent<PerkManager>();
+        Assert.True(perks.PurchasePerk(scene.flagellaPerk));
+        Assert.Equal(10f, scene.player.currentBiomass);
+        Assert.False(perks.PurchasePerk(scene.flagellaPerk));
+        Assert.False(perks.PurchasePerk(scene.toughSegmentPerk));
+        Assert.Equal(10f, scene.player.currentBiomass);
+        Frames(120);
+        Assert.Equal(7.5f, scene.player.moveSpeed, 3);
+        perks.RemoveAllPerks();
+        Assert.Equal(5f, scene.player.moveSpeed, 3);
+        Assert.Empty(perks.GetActivePerks());
     }
 }

@@ -27,8 +27,18 @@ public abstract class Play
 
     protected static GameObject Find(string name) => GameScene.Find(name);
 
+    /// <summary>
+    /// The components of that type in the scene, the prefabs left out.
+    /// </summary>
     protected static T[] All<T>() where T : Component =>
-        Engine.AllObjects.Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
+        Engine.AllObjects.Where(InScene).Select(go => go.GetComponent<T>()).Where(c => c != null).ToArray();
+
+    private static bool InScene(GameObject go)
+    {
+        Transform root = go.transform;
+        while (root.parent != null) root = root.parent;
+        return root.name != "Prefabs";
+    }
 
     /// <summary>
     /// For tests that play for long: the first batch of leukocytes would soon drain the player.
