@@ -261,9 +261,11 @@ public class CardButton : MonoBehaviour
         if (player != null)
         {
             player.enabled = true;
+            // Play beginning sets up the player's camera; back at the UI pivot the camera stays there.
+            if (isOnPlay) player.ActivatePlayer();
             // Force camera update after enabling
             yield return null; // Wait one frame for the player to initialize
-            player.ForceCameraUpdate();
+            if (isOnPlay) player.ForceCameraUpdate();
             
             if (logMovement)
             {

@@ -30,6 +30,11 @@ public class MenuTests : Play
         Frames(40);
         Assert.False(scene.gameManager.isPlayed);
         Assert.True(scene.gameManager.isMenu);
+        Near(Find("UiPivot").transform.position, camera.position);
+        Click("Play");
+        Frames(40);
+        Assert.True(scene.gameManager.isPlayed);
+        Near(Head + Vector3.up * scene.player.cameraDistance, camera.position);
     }
 
     [Fact]

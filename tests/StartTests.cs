@@ -9,7 +9,7 @@ public class StartTests
     public void CommandsPlayTheSceneAndTheCameraEndsAboveTheHead()
     {
         TextReader input = Console.In;
-        Console.SetIn(new StringReader("click Play\nframes 40\nbogus\n"));
+        Console.SetIn(new StringReader("click Play\nframes 240\nbogus\n"));
         try
         {
             Program.Main(new string[0]);
@@ -23,5 +23,6 @@ public class StartTests
         PlayerBacteria player = GameObject.FindFirstObjectByType<PlayerBacteria>();
         Assert.True(gameManager.isPlayed);
         Assert.Equal(player.Positions[0] + Vector3.up * player.cameraDistance, Camera.main.transform.position);
+        Assert.Equal(10f, player.cameraDistance, 1);
     }
 }
