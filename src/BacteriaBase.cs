@@ -353,8 +353,8 @@ public abstract class BacteriaBase : MonoBehaviour
         }
 
         // The new tail is placed one segment length beyond the last point, continuing the line
-        // from the second-to-last point. With fewer than two points, it uses -x.
-        Vector3 newPos = lastPos - direction * segmentLength;
+        // from the second-to-last point. With fewer than two points, it uses +x.
+        Vector3 newPos = lastPos + direction * segmentLength;
         newPos.y = height;
         positions.Add(newPos);
         prevPositions.Add(newPos);

@@ -131,7 +131,9 @@ public class BacteriaParts : MonoBehaviour
         {
             int segment = kvp.Key;
             AttachedPerk sourcePerk = kvp.Value;
-            if (sourcePerk == null || sourcePerk.perkType == null || sourcePerk.perkType.visualPrefab == null)
+            // A perk on a segment index that this body does not have is not copied.
+            if (sourcePerk == null || sourcePerk.perkType == null || sourcePerk.perkType.visualPrefab == null ||
+                segment >= bacteria.Segments.Count)
                 continue;
 
             Transform parent = bacteria.Segments[segment].transform;

@@ -102,9 +102,9 @@ public class SpeciesManager : MonoBehaviour
             BacteriaParts parts = botObject.AddComponent<BacteriaParts>();
             foreach (var perk in chosen.startingPerks)
             {
-                // Every starting perk is added at index 0 with a zero offset and upward direction
-                // at scale 1.
-                parts.AddPerk(perk, 0, Vector3.zero, Vector3.up, 1f);
+                // Every starting perk is added at index 0, at the head segment's position with an
+                // upward direction, at scale 1.
+                parts.AddPerk(perk, 0, ai.Segments[0].transform.position, Vector3.up, 1f);
             }
         }
 

@@ -70,6 +70,8 @@ public class Spore : MonoBehaviour
         bot.youngSegmentCount = parentBacteria.youngSegmentCount;
         bot.startPointCount = parentBacteria.startPointCount;
         bot.currentBiomass = 50f;
+        // The body is laid now rather than in Start, so the copied perks have segments.
+        bot.InitializeDefault();
         
         BacteriaParts parentParts = parentBacteria.GetComponent<BacteriaParts>();
         if (parentParts != null)

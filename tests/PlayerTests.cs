@@ -100,6 +100,9 @@ public class PlayerTests : Play
         Frames(1);
         Assert.Equal(6, player.Segments.Count);
         Assert.Equal(0f, player.currentBiomass);
+        for (int i = 3; i < 6; i++)
+            Near(player.Positions[i - 1] + (player.Positions[i - 1] - player.Positions[i - 2]).normalized * player.segmentLength, player.Positions[i]);
+        player.GetComponent<BacteriaParts>().AddPerk(scene.flagellaPerk, 3, player.Positions[3], Vector3.up, 1f);
         GameObject tail = player.Segments[3];
         player.currentBiomass = 100f;
         Frames(1);
@@ -109,7 +112,10 @@ public class PlayerTests : Play
         Assert.Same(tail, child.Segments[0]);
         Assert.Equal(50f, child.currentBiomass);
         Assert.Equal(50f, player.currentBiomass);
-        Assert.Equal(scene.flagellaPerk, child.GetComponent<BacteriaParts>().GetPerks()[0].perkType);
+        var copied = Assert.Single(child.GetComponent<BacteriaParts>().GetPerks());
+        Assert.Equal(0, copied.Key);
+        Assert.Equal(scene.flagellaPerk, copied.Value.perkType);
+        Assert.Empty(Engine.Errors);
         player.maxSegments = 5;
         player.currentBiomass = 200f;
         Frames(1);
@@ -122,6 +128,7 @@ public class PlayerTests : Play
     {
         RemoveLeukocytes();
         Press(KeyCode.Escape);
+        scene.player.GetComponent<BacteriaParts>().AddPerk(scene.flagellaPerk, 0, Head, Vector3.up, 1f);
         Cell doomed = Object.Instantiate(scene.cellPrefab, Head, Quaternion.identity).GetComponent<Cell>();
         Frames(2);
         Press(KeyCode.E);
@@ -146,6 +153,7 @@ public class PlayerTests : Play
         Assert.Equal(scene.player.startPointCount, hatched.Segments.Count);
         Assert.Equal(scene.player.maxSegments, hatched.maxSegments);
         Assert.True(GameObject.Find("Spore(Clone)") == null);
+        Assert.Single(All<AIBacteria>(), ai => ai.name == "AIBacteria");
     }
 
     [Fact]

@@ -36,6 +36,7 @@ public class WorldTests : Play
         AttachedPerk perk = spawned.GetComponent<BacteriaParts>().GetPerks()[0];
         Assert.Equal(scene.flagellaPerk, perk.perkType);
         Assert.Equal(spawned.Segments[0].transform, perk.transform.parent);
+        Near(spawned.Segments[0].transform.position, perk.transform.position, 0.2f);
         Assert.Empty(Engine.Errors);
     }
 
