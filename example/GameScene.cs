@@ -217,6 +217,7 @@ public class GameScene
         modifire.statPoint = statPoint;
         modifire.flagellaPerk = flagellaPerk;
         modifire.toughSegmentPerk = toughSegmentPerk;
+        modifire.perkManager = playerObject.GetComponent<PerkManager>();
         MakeButton("StatisticButton", menu, modifire.OnStatistic);
         MakeButton("PerksButton", menu, modifire.OnPerks);
         modifire.VelButton = MakeButton("VelButton", menu, modifire.OnVelButton).gameObject;

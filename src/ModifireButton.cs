@@ -22,6 +22,7 @@ public class ModifireButton : MonoBehaviour
     public GameObject modifireList;
     public Perk flagellaPerk;
     public Perk toughSegmentPerk;
+    public PerkManager perkManager;
     [Header("Properties")]
     private float currentScale = 1f;
 
@@ -78,5 +79,6 @@ public class ModifireButton : MonoBehaviour
     public void OnFlugellumButtonPerk()
     {
         Update();
+        perkManager.PurchasePerk(flagellaPerk);
     }
 }

@@ -71,17 +71,24 @@ public class PerkTests : Play
     public void PerkIsBoughtOnceForItsCostAndRemovalUndoesIt()
     {
         RemoveLeukocytes();
-        Press(KeyCode.Escape);
         PerkManager perks = scene.player.GetComponent<PerkManager>();
-        Assert.True(perks.PurchasePerk(scene.flagellaPerk));
+        Click("VelButton");
+        Click("Flagellum");
         Assert.Equal(10f, scene.player.currentBiomass);
-        Assert.False(perks.PurchasePerk(scene.flagellaPerk));
+        Assert.Equal(7.5f, scene.player.moveSpeed, 3);
+        Click("Flagellum");
         Assert.False(perks.PurchasePerk(scene.toughSegmentPerk));
         Assert.Equal(10f, scene.player.currentBiomass);
+        Press(KeyCode.Escape);
         Frames(120);
         Assert.Equal(7.5f, scene.player.moveSpeed, 3);
         perks.RemoveAllPerks();
         Assert.Equal(5f, scene.player.moveSpeed, 3);
+        Assert.Empty(perks.GetActivePerks());
+        Press(KeyCode.Escape);
+        float biomass = scene.player.currentBiomass;
+        Click("Flagellum");
+        Assert.Equal(biomass, scene.player.currentBiomass);
         Assert.Empty(perks.GetActivePerks());
     }
 }
