@@ -10,7 +10,7 @@ public class AIBacteria : BacteriaBase
 
     [Header("Combat")] public float attackCooldown;
     private float attackTimer;
-    private AIBacteria currentTarget;
+    private BacteriaBase currentTarget;
 
     private Vector3 wanderDirection = Vector3.forward;
 
@@ -76,7 +76,7 @@ public class AIBacteria : BacteriaBase
         if (Time.time - lastTargetUpdate > 1f)
         {
             float nearestDist = species.detectionRange;
-            AIBacteria potentialTarget = null;
+            BacteriaBase potentialTarget = null;
             foreach (BacteriaBase bacteria in BacteriaManager.Instance.AllBacteria)
             {
                 if (bacteria == this) continue;
@@ -106,9 +106,7 @@ public class AIBacteria : BacteriaBase
                     if (dist < nearestDist)
                     {
                         nearestDist = dist;
-                        // A player that wins the distance test is stored as null here, because the
-                        // cast to AIBacteria fails for it.
-                        potentialTarget = aiBacteria;
+                        potentialTarget = bacteria;
                     }
                 }
             }
@@ -138,7 +136,7 @@ public class AIBacteria : BacteriaBase
         }
     }
 
-    private void Attack(AIBacteria target)
+    private void Attack(BacteriaBase target)
     {
         target.TakeDamage(species.baseDamage);
         // The reward is granted only when this hit brings the target's biomass to zero or below.

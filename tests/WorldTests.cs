@@ -43,6 +43,7 @@ public class WorldTests : Play
     [Fact]
     public void AggressiveAiChasesAndBitesOtherSpeciesWhichFleeAndKillsAreRewarded()
     {
+        RemoveLeukocytes();
         Press(KeyCode.Escape);
         Frames(60);
         AIBacteria hunter = SpawnAI(scene.aggressive, -40, -40);
@@ -63,6 +64,10 @@ public class WorldTests : Play
 
         Assert.True(prey == null);
         Assert.InRange(hunter.currentBiomass - before, scene.aggressive.biomassReward, scene.aggressive.biomassReward + 0.5f);
+        float biomass = scene.player.currentBiomass;
+        SpawnAI(scene.aggressive, Head.x, Head.z - 5);
+        Frames(2);
+        Assert.Equal(biomass - scene.aggressive.baseDamage, scene.player.currentBiomass);
     }
 
     [Fact]
