@@ -73,7 +73,8 @@ public class Spore : MonoBehaviour
         // The body is laid now rather than in Start, so the copied perks have segments.
         bot.InitializeDefault();
         
-        BacteriaParts parentParts = parentBacteria.GetComponent<BacteriaParts>();
+        // A parent that died while the spore grew has no perks left to copy.
+        BacteriaParts parentParts = parentBacteria != null ? parentBacteria.GetComponent<BacteriaParts>() : null;
         if (parentParts != null)
         {
             // AddComponent runs Awake at once on an active object, so CopyFrom sees its bacteria

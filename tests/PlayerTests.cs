@@ -154,6 +154,15 @@ public class PlayerTests : Play
         Assert.Equal(scene.player.maxSegments, hatched.maxSegments);
         Assert.True(GameObject.Find("Spore(Clone)") == null);
         Assert.Single(All<AIBacteria>(), ai => ai.name == "AIBacteria");
+        Cell orphanage = Object.Instantiate(scene.cellPrefab, Head, Quaternion.identity).GetComponent<Cell>();
+        Frames(2);
+        Press(KeyCode.E);
+        orphanage.transform.position += new Vector3(0, 0, 30);
+        scene.player.TakeDamage(1000f);
+        Frames(310);
+        Assert.Equal(2, Engine.AllObjects.Count(go => go.name == "AIBacteria"));
+        Assert.True(GameObject.Find("Spore(Clone)") == null);
+        Assert.Empty(Engine.Errors);
     }
 
     [Fact]

@@ -181,7 +181,12 @@ namespace UnityEngine
             set => gameObject.name = value;
         }
 
-        public T GetComponent<T>() => gameObject.GetComponent<T>();
+        /// <summary>
+        /// Throws once the component is destroyed, as Unity does.
+        /// </summary>
+        public T GetComponent<T>() =>
+            destroyed ? throw new MissingReferenceException($"{GetType().Name} is destroyed") : gameObject.GetComponent<T>();
+
         public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
         public T GetComponentInParent<T>()
@@ -240,5 +245,12 @@ namespace UnityEngine
 
     public sealed class WaitForFixedUpdate
     {
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
     }
 }
