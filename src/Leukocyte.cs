@@ -20,6 +20,7 @@ public class Leukocyte : MonoBehaviour
     private Segment targetSegment;
     private float lastTargetUpdate;
     private Coroutine attackCoroutine;
+    private Segment attackedSegment;
 
     void Start()
     {
@@ -104,6 +105,7 @@ public class Leukocyte : MonoBehaviour
             // Only one attack runs at a time; other segments entering meanwhile are ignored.
             if (attackCoroutine == null)
             {
+                attackedSegment = segment;
                 attackCoroutine = StartCoroutine(AttackSegment(segment));
             }
         }
@@ -111,8 +113,8 @@ public class Leukocyte : MonoBehaviour
 
     void OnTriggerExit(Collider other)
     {
-        // Any segment leaving stops the attack, not only the one being attacked.
-        if (other.GetComponent<Segment>() != null && attackCoroutine != null)
+        // Only the segment being attacked leaving stops the attack.
+        if (other.GetComponent<Segment>() == attackedSegment && attackCoroutine != null)
         {
             StopCoroutine(attackCoroutine);
             attackCoroutine = null;

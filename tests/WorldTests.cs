@@ -81,7 +81,11 @@ public class WorldTests : Play
         GameObject prefab = Find("Leukocyte");
         Leukocyte biter = Object.Instantiate(prefab, Head + new Vector3(0, 0, -1), Quaternion.identity).GetComponent<Leukocyte>();
         float biomass = scene.player.currentBiomass;
-        Frames(30);
+        Frames(2);
+        biter.transform.position = Head + new Vector3(0.5f, 0, -0.5f);
+        Frames(2);
+        biter.transform.position = Head + new Vector3(-0.5f, 0, -0.5f);
+        Frames(26);
         Assert.InRange(biomass - scene.player.currentBiomass, biter.damagePerSecond * 0.48f, biter.damagePerSecond * 0.52f);
         biter.TakeDamage(biter.health);
         Frames(1);
