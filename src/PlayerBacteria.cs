@@ -214,9 +214,11 @@ public class PlayerBacteria : BacteriaBase
 
     /// <summary>
     /// Exits the cell before clearing the reference, so ExitCell receives the cell being left.
+    /// Leaving a cell other than the current one keeps the current one.
     /// </summary>
-    public void ClearCurrentCell()
+    public void ClearCurrentCell(Cell cell)
     {
+        if (currentCell != cell) return;
         if (currentCell != null)
         {
             ExitCell(currentCell);

@@ -38,9 +38,9 @@ public class Segment : MonoBehaviour
             PlayerBacteria pb = bacteria as PlayerBacteria;
             if (pb != null)
             {
-                // Any segment leaving clears the current cell, even if other segments are still
+                // Any segment leaving the current cell clears it, even if other segments are still
                 // inside it.
-                pb.ClearCurrentCell();
+                pb.ClearCurrentCell(cell);
             }
         }
     }

@@ -129,7 +129,11 @@ public class PlayerTests : Play
         RemoveLeukocytes();
         Press(KeyCode.Escape);
         scene.player.GetComponent<BacteriaParts>().AddPerk(scene.flagellaPerk, 0, Head, Vector3.up, 1f);
-        Cell doomed = Object.Instantiate(scene.cellPrefab, Head, Quaternion.identity).GetComponent<Cell>();
+        Cell left = Object.Instantiate(scene.cellPrefab, Head + new Vector3(3.5f, 0, 0), Quaternion.identity).GetComponent<Cell>();
+        Frames(2);
+        Cell doomed = Object.Instantiate(scene.cellPrefab, Head + new Vector3(-2, 0, 0), Quaternion.identity).GetComponent<Cell>();
+        Frames(2);
+        left.transform.position += new Vector3(0, 0, 30);
         Frames(2);
         Press(KeyCode.E);
         GameObject spore = GameObject.Find("Spore(Clone)");
