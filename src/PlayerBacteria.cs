@@ -22,6 +22,7 @@ public class PlayerBacteria : BacteriaBase
     [HideInInspector] public float baseMoveSpeed;
     public float baseBiomass;
     private bool isReady;
+    private GameObject perkEditPanel;
     public Vector3 currentMoveDirection {get; private set;}
     /// <summary>
     /// GameManager is looked up before base.Awake runs, and base.Awake is skipped entirely when
@@ -136,7 +137,9 @@ public class PlayerBacteria : BacteriaBase
         }
         if (Input.GetKeyDown(KeyCode.I))
         {
-            GameObject panel = GameObject.Find("PerkEditPanel");
+            // Find skips inactive objects, so the panel is kept once found, to show it again.
+            if (perkEditPanel == null) perkEditPanel = GameObject.Find("PerkEditPanel");
+            GameObject panel = perkEditPanel;
 
             if (panel != null){
                 panel.SetActive(!panel.activeSelf);

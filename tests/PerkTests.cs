@@ -65,6 +65,11 @@ public class PerkTests : Play
         parts.AddPerk(scene.flagellaPerk, 99, Head, Vector3.up, 1f);
         Assert.Contains("Invalid segment index: 99", Engine.Errors);
         Assert.Single(parts.GetPerks());
+        GameObject panel = new GameObject("PerkEditPanel");
+        Press(KeyCode.I);
+        Assert.False(panel.activeSelf);
+        Press(KeyCode.I);
+        Assert.True(panel.activeSelf);
     }
 
     [Fact]
