@@ -15,6 +15,7 @@ public class PerkPlacer : MonoBehaviour
     private Perk selectedPerk;
     private float currentScale;
     private GameObject ghostObject;
+    private Perk ghostPerk;
     
     private void Awake()
     {
@@ -45,9 +46,17 @@ public class PerkPlacer : MonoBehaviour
         }
 
         // Создаём призрак при необходимости
+        if (ghostObject != null && ghostPerk != selectedPerk)
+        {
+            // Another perk was selected, so its own ghost replaces this one.
+            Destroy(ghostObject);
+            ghostObject = null;
+        }
+
         if (ghostObject == null && selectedPerk.visualPrefab != null)
         {
             ghostObject = Instantiate(selectedPerk.visualPrefab);
+            ghostPerk = selectedPerk;
             SetGhostMaterial(ghostObject);
             // Disabled colliders keep the ghost from blocking the segment raycast or firing
             // triggers.

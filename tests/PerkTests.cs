@@ -56,6 +56,8 @@ public class PerkTests : Play
         Click("ToughSegmentButton");
         Press(KeyCode.Mouse0);
         Assert.Equal(scene.flagellaPerk, parts.GetPerks()[0].perkType);
+        Assert.True(ghost == null);
+        Assert.NotNull(GameObject.Find("ToughSegmentVisual(Clone)"));
         Engine.PointerOverUI = false;
         scene.player.currentBiomass = 0f;
         Press(KeyCode.Mouse0);
