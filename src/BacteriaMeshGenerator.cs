@@ -72,6 +72,8 @@ public class BacteriaMeshGenerator : MonoBehaviour
         mesh.triangles = triangles.ToArray();
         mesh.normals = normals.ToArray();
         mesh.RecalculateBounds();
+        // The mesh it replaces was built here too; destroying it keeps meshes from piling up.
+        if (meshFilter.sharedMesh != null) Destroy(meshFilter.sharedMesh);
         meshFilter.mesh = mesh;
     }
 

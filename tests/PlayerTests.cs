@@ -207,9 +207,11 @@ public class PlayerTests : Play
         Assert.Equal(2 * 26 + 2 * 7 * 13, filter.mesh.vertexCount);
         Assert.All(scene.player.Segments, s => Assert.False(s.GetComponent<Renderer>().enabled));
         Press(KeyCode.Escape);
-        Vector3 first = filter.mesh.vertices[0];
+        Mesh built = filter.mesh;
+        Vector3 first = built.vertices[0];
         Engine.Hold(KeyCode.W);
         Frames(10);
         Assert.NotEqual(first, filter.mesh.vertices[0]);
+        Assert.True(built == null);
     }
 }

@@ -379,6 +379,7 @@ namespace UnityEngine
                 {
                     if (o is GameObject go) DestroyObject(go);
                     else if (o is Component c) DestroyComponent(c);
+                    else o.destroyed = true;
                 }
             }
         }
