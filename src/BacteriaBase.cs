@@ -312,6 +312,8 @@ public abstract class BacteriaBase : MonoBehaviour
         newBacteria.segmentLength = segmentLength;
         newBacteria.damping = damping;
         newBacteria.moveSpeed = moveSpeed;
+        newBacteria.baseSpeed = baseSpeed;
+        newBacteria.sizeModifire = sizeModifire;
         newBacteria.collisionRadius = collisionRadius;
         newBacteria.height = height;
         newBacteria.healRate = healRate;
