@@ -181,9 +181,9 @@ public abstract class BacteriaBase : MonoBehaviour
                 // midpoint.
                 for (int i = 0; i < positions.Count - 2; i++)
                 {
-                    float distSqr = Vector3.Distance(positions[i + 2], positions[i]);
+                    float dist = Vector3.Distance(positions[i + 2], positions[i]);
 
-                    if (distSqr < segmentLength * 0.5f)
+                    if (dist < segmentLength * 0.5f)
                     {
                         Vector3 dir = (positions[i + 2] - positions[i]).normalized;
                         Vector3 mid = (positions[i] + positions[i + 2]) * 0.5f;
@@ -199,12 +199,12 @@ public abstract class BacteriaBase : MonoBehaviour
                 {
                     for (int j = i + 2; j < positions.Count; j++)
                     {
-                        float distSqr = Vector3.Distance(positions[i], positions[j]);
-                        if (distSqr < collisionRadius && distSqr > 0)
+                        float dist = Vector3.Distance(positions[i], positions[j]);
+                        if (dist < collisionRadius && dist > 0)
                         {
                             Vector3 delta = positions[j] - positions[i];
                             Vector3 dir = delta.normalized;
-                            float overlap = collisionRadius - distSqr;
+                            float overlap = collisionRadius - dist;
                             positions[i] -= dir * overlap * 0.5f;
                             positions[j] += dir * overlap * 0.5f;
                         }
