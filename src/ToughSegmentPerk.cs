@@ -5,15 +5,15 @@ public class ToughSegmentPerk : Perk
 {
     public override void Apply(PlayerBacteria bacteria, float scale)
     {
-        float multiplier = baseEffectValue * effectScaleCurve.Evaluate(scale);
-        // Adds a flat amount of biomass rather than a multiplier, despite the variable name.
-        bacteria.currentBiomass += multiplier;
+        float bonus = baseEffectValue * effectScaleCurve.Evaluate(scale);
+        // Adds a flat amount of biomass rather than a multiplier.
+        bacteria.currentBiomass += bonus;
     }
 
     public override void Remove(PlayerBacteria bacteria, float scale)
     {
-        float multiplier = baseEffectValue * effectScaleCurve.Evaluate(scale);
-        bacteria.currentBiomass -= multiplier;
+        float bonus = baseEffectValue * effectScaleCurve.Evaluate(scale);
+        bacteria.currentBiomass -= bonus;
         // Clamping at zero means removing the perk after biomass was spent may not return the
         // exact prior value.
         if (bacteria.currentBiomass < 0f) bacteria.currentBiomass = 0f;
