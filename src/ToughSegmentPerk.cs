@@ -1,6 +1,6 @@
 using UnityEngine;
 
-[CreateAssetMenuAttribute(fileName = "ToughSegmentPerk", menuName = "Bacteria/Perks/ToughSegment")]
+[CreateAssetMenu(fileName = "ToughSegmentPerk", menuName = "Bacteria/Perks/ToughSegment")]
 public class ToughSegmentPerk : Perk
 {
     public override void Apply(PlayerBacteria bacteria, float scale)
