@@ -41,7 +41,7 @@ public class WaterAreaGenerator : MonoBehaviour
 
         for (int i = 0; i < initialCount; i++)
         {
-            SpawnCell();
+            SpawnProp();
         }
     }
 
@@ -50,7 +50,7 @@ public class WaterAreaGenerator : MonoBehaviour
         
     }
 
-    void SpawnCell()
+    void SpawnProp()
     {
         float halfX = spawnAreaSize.x / 2f;
         float halfZ = spawnAreaSize.z / 2f;
