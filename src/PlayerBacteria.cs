@@ -139,10 +139,9 @@ public class PlayerBacteria : BacteriaBase
         {
             // Find skips inactive objects, so the panel is kept once found, to show it again.
             if (perkEditPanel == null) perkEditPanel = GameObject.Find("PerkEditPanel");
-            GameObject panel = perkEditPanel;
 
-            if (panel != null){
-                panel.SetActive(!panel.activeSelf);
+            if (perkEditPanel != null){
+                perkEditPanel.SetActive(!perkEditPanel.activeSelf);
             }
         }
         Sprint();
