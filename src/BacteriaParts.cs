@@ -129,14 +129,14 @@ public class BacteriaParts : MonoBehaviour
         // Копируем перки из источника (без вызова Apply/Remove)
         foreach (var kvp in source.perksPerSegment)
         {
-            int segment = kvp.Key;
+            int segmentIndex = kvp.Key;
             AttachedPerk sourcePerk = kvp.Value;
             // A perk on a segment index that this body does not have is not copied.
             if (sourcePerk == null || sourcePerk.perkType == null || sourcePerk.perkType.visualPrefab == null ||
-                segment >= bacteria.Segments.Count)
+                segmentIndex >= bacteria.Segments.Count)
                 continue;
 
-            Transform parent = bacteria.Segments[segment].transform;
+            Transform parent = bacteria.Segments[segmentIndex].transform;
             GameObject visual = Instantiate(sourcePerk.perkType.visualPrefab, parent);
             // Copying local values keeps each perk's pose relative to its segment identical to the
             // source.
@@ -147,8 +147,8 @@ public class BacteriaParts : MonoBehaviour
             AttachedPerk newAttached = visual.AddComponent<AttachedPerk>();
             newAttached.perkType = sourcePerk.perkType;
             newAttached.scale = sourcePerk.scale;
-            newAttached.attachedSegmentIndex = segment;
-            perksPerSegment[segment] = newAttached;
+            newAttached.attachedSegmentIndex = segmentIndex;
+            perksPerSegment[segmentIndex] = newAttached;
         }
 
         // Применяем скопированные перки
