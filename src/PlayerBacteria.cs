@@ -149,9 +149,9 @@ public class PlayerBacteria : BacteriaBase
 
     void OnTriggerEnter(Collider other)
     {
-        BacteriaEvolution bacteria = other.GetComponent<BacteriaEvolution>();
+        BacteriaEvolution evolution = other.GetComponent<BacteriaEvolution>();
         
-        if(bacteria != null)
+        if(evolution != null)
         {
             Debug.Log("sssssss");
         }
